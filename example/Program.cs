@@ -72,24 +72,26 @@ public static class Program
 		return (GameObject)typeof(GameControler).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
 	}
 
+	public static Behaviour[] Effects(Camera camera)
+	{
+		return new Behaviour[] { camera.GetComponent<PP_SecurityCamera>(), camera.GetComponent<PP_Desaturate>(),
+			camera.GetComponent<PP_LensCircle>(), camera.GetComponent<PP_Vignette>(), camera.GetComponent<PP_SimpleBloom>() };
+	}
+
 	static string Describe(GameControler game)
 	{
 		GameObject star = Field(game, "CurentStarGameobject");
-		GameObject planet = Field(game, "CurentPlanetobject");
+		Transform planet = Field(game, "CurentPlanetobject").transform;
 		UltimateOrbitCamera orbit = game.UltimateOrbitCamera;
-		Behaviour[] effects = { game.MyCamera.GetComponent<PP_SecurityCamera>(), game.MyCamera.GetComponent<PP_Desaturate>(),
-			game.MyCamera.GetComponent<PP_LensCircle>(), game.MyCamera.GetComponent<PP_Vignette>(), game.MyCamera.GetComponent<PP_SimpleBloom>() };
-		return string.Join(" | ",
-			"star " + star.name + " flare raycast " + star.GetComponent<ProFlare>().RaycastPhysics,
-			"planet " + planet.name + " at " + planet.transform.position.x + "," + planet.transform.position.y + "," + planet.transform.position.z + " size " + planet.transform.localScale.x,
-			"ship " + game.CurentShip.name + (game.CurentShip.activeSelf ? " shown" : " hidden"),
-			"sky " + game.MyCamera.GetComponent<Skybox>().material.name,
-			"effects " + string.Join(",", effects.Where(e => e.enabled).Select(e => e is PP_Desaturate d ? "PP_Desaturate " + d.amount : e.GetType().Name)),
-			"stars " + (game.PartStars.isPlaying ? "playing" : "stopped"),
-			"cameras " + (game.MyCamera.enabled ? "on" : "off") + " timeScale " + Time.timeScale,
-			"fps " + Application.targetFrameRate + " vSync " + QualitySettings.vSyncCount,
-			"orbit " + orbit.target.gameObject.name + " distance " + orbit.distance + " (" + orbit.minDistance + "-" + orbit.maxDistance + ") rotation " + orbit.transform.rotation.x.ToString("0.00") + "," + orbit.transform.rotation.y.ToString("0.00"),
-			"auto " + orbit.autoRotateSpeed + (orbit.autoRotateReverse ? " reverse " : " forward ") + orbit.autoRotateReverseValue,
-			"speed " + orbit.xSpeed + "," + orbit.ySpeed + " zoom " + orbit.zoomSpeed);
+		return "star " + star.name + " raycast " + star.GetComponent<ProFlare>().RaycastPhysics
+			+ " | planet " + planet.gameObject.name + " at " + planet.position.x + "," + planet.position.y + "," + planet.position.z + " size " + planet.localScale.x
+			+ " | ship " + game.CurentShip.name + " active " + game.CurentShip.activeSelf
+			+ " | sky " + game.MyCamera.GetComponent<Skybox>().material.name
+			+ " | effects " + string.Join(",", Effects(game.MyCamera).Where(e => e.enabled).Select(e => e is PP_Desaturate d ? "PP_Desaturate " + d.amount : e.GetType().Name))
+			+ " | stars playing " + game.PartStars.isPlaying
+			+ " | cameras " + game.MyCamera.enabled + " timeScale " + Time.timeScale + " fps " + Application.targetFrameRate + " vSync " + QualitySettings.vSyncCount
+			+ " | orbit " + orbit.target.gameObject.name + " distance " + orbit.distance + " rotation " + orbit.transform.rotation.x.ToString("0.00") + "," + orbit.transform.rotation.y.ToString("0.00")
+			+ " | auto " + orbit.autoRotateSpeed + " reverse " + orbit.autoRotateReverse + " " + orbit.autoRotateReverseValue
+			+ " | speed " + orbit.xSpeed + " zoom " + orbit.zoomSpeed;
 	}
 }
