@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class GameControler : MonoBehaviour 
 {
@@ -83,6 +84,7 @@ public class GameControler : MonoBehaviour
 		if (instance && instance.GetInstanceID() != GetInstanceID() ) 
 		{
 			DestroyImmediate (gameObject);
+			return;
 		}
 		else {
 			instance = this;
@@ -345,7 +347,7 @@ public class GameControler : MonoBehaviour
 	{	
 		string[] array = xy.Split (','); 
 		
-		Touch_pos = new Vector2(float.Parse(array[0]),Screen.height-float.Parse(array[1]));
+		Touch_pos = new Vector2(float.Parse(array[0], CultureInfo.InvariantCulture),Screen.height-float.Parse(array[1], CultureInfo.InvariantCulture));
 		if (!moving)
 		{	
 			Old_Touch_pos=Touch_pos;
@@ -562,14 +564,14 @@ public class GameControler : MonoBehaviour
 	
 	public void SetAutoRotate(string opt)
 	{
-		AutorotateSpeed=float.Parse(opt);
+		AutorotateSpeed=float.Parse(opt, CultureInfo.InvariantCulture);
 		UltimateOrbitCamera.autoRotateOn = true;
 		UltimateOrbitCamera.autoRotateSpeed = AutorotateSpeed*FpsMultipier;	
 	}
 	
 	public void SetCamMove(string opt)
 	{
-		float SensibleSpeed=float.Parse(opt);
+		float SensibleSpeed=float.Parse(opt, CultureInfo.InvariantCulture);
 		UltimateOrbitCamera.xSpeed = SensibleSpeed*FpsMultipier;
 		UltimateOrbitCamera.ySpeed = SensibleSpeed*FpsMultipier;
 		UltimateOrbitCamera.zoomSpeed =0.01f*FpsMultipier;

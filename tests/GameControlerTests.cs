@@ -1,8 +1,9 @@
+using System.Globalization;
 using UnityEngine;
 using Aubergine;
 using Xunit;
 
-// One class, so the tests run one at a time: the script keeps static state. Each starts from a fresh scene.
+// One class, so the tests run one at a time: the script keeps static state. Each starts from a fresh scene, in a locale with decimal commas.
 public class GameControlerTests
 {
 	GameObject scene;
@@ -11,6 +12,7 @@ public class GameControlerTests
 
 	public GameControlerTests()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Object.Destroy(GameControler.Instance.gameObject);
 		scene = Program.Scene();
 		game = scene.GetComponent<GameControler>();
@@ -37,7 +39,9 @@ public class GameControlerTests
 		Assert.True(game.PartStars.isPlaying);
 		Assert.Same(game, GameControler.Instance);
 		GameObject second = Object.Instantiate(scene);
+		game.SetCamTarget("1");
 		second.SendMessage("Awake");
+		Assert.Same(game.CamTargets[1], orbit.target);
 		Assert.False(second);
 		Assert.Same(game, GameControler.Instance);
 	}
@@ -47,7 +51,7 @@ public class GameControlerTests
 	{
 		Program.Frame(scene, "SetAutoRotate 0; SendTouchXY 100,200");
 		Assert.Equal(0, orbit.transform.rotation.y);
-		Program.Frame(scene, "SendTouchXY 150,200; SendTouchXY 100,200");
+		Program.Frame(scene, "SendTouchXY 150.0,200; SendTouchXY 100,200");
 		Assert.Equal(new Vector2(-0.5f, 0), orbit.MdeltaPosition);
 		Assert.True(orbit.transform.rotation.y < 0);
 		Assert.Equal(-1, orbit.autoRotateReverseValue);
@@ -249,7 +253,7 @@ public class GameControlerTests
 	public void SetCamMoveSetsTheCameraSpeeds()
 	{
 		orbit.zoomSpeed = 0;
-		Program.Frame(scene, "SetCamMove 2");
+		Program.Frame(scene, "SetCamMove 2.0");
 		Assert.Equal(2 * 0.7f, orbit.xSpeed);
 		Assert.Equal(2 * 0.7f, orbit.ySpeed);
 		Assert.Equal(0.01f * 0.7f, orbit.zoomSpeed);
