@@ -275,21 +275,21 @@ public class GameControler : MonoBehaviour
 	{
 		
 		string[] buttons = swipe.Split(',');		
-		if ( buttons[0].ToString() == "0")
+		if ( buttons[0] == "0")
 		{
 			UltimateOrbitCamera.autoRotateReverse = false;
 		}
-		if ( buttons[0].ToString() == "1")
+		if ( buttons[0] == "1")
 		{
 			UltimateOrbitCamera.autoRotateReverse = true;
 		}
 		
-		if ( buttons[1].ToString() == "0" && UltimateOrbitCamera.distance -step>minCAM)
+		if ( buttons[1] == "0" && UltimateOrbitCamera.distance -step>minCAM)
 		{
 			UltimateOrbitCamera.minDistance -=step;
 			UltimateOrbitCamera.maxDistance = UltimateOrbitCamera.minDistance;	
 		}
-		if ( buttons[1].ToString() == "1" && UltimateOrbitCamera.distance +step<maxCAM)
+		if ( buttons[1] == "1" && UltimateOrbitCamera.distance +step<maxCAM)
 		{
 			UltimateOrbitCamera.minDistance +=step;
 			UltimateOrbitCamera.maxDistance = UltimateOrbitCamera.minDistance;	
