@@ -62,7 +62,7 @@ public class GameControler : MonoBehaviour
 	Aubergine.PP_SimpleBloom PP_SimpleBloom;
 	
 	float curRot;
-	float curRotZ;
+	float curRotX;
 	
 	
 	GameObject CurentStarGameobject;
@@ -159,16 +159,16 @@ public class GameControler : MonoBehaviour
 			UltimateOrbitCamera.MdeltaPosition.y=0;
 		}
 		curRot = _cacheCamera.rotation.y;
-		curRotZ = _cacheCamera.rotation.x;
+		curRotX = _cacheCamera.rotation.x;
 		if (curRot < 0)
 			{
 				curRot =  -1*curRot ;
 			}
-			if (curRotZ < 0)
+			if (curRotX < 0)
 			{
-				curRotZ =  -1*curRotZ ;
+				curRotX =  -1*curRotX ;
 			}
-			if (curRot > 0.78f && curRot < 0.91f && curRotZ > 0f && curRotZ <1.1f)
+			if (curRot > 0.78f && curRot < 0.91f && curRotX > 0f && curRotX <1.1f)
 			{
 				if (!FlareRaycast && CurentStarGameobject)
 				{
