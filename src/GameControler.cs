@@ -149,13 +149,13 @@ public class GameControler : MonoBehaviour
 			if (Delta.x == 0 && Delta.y == 0)
 			{
 				moving=false;
-				UltimateOrbitCamera.MdeltaPosition.y=0;
+				UltimateOrbitCamera.MdeltaPosition.x=0;
 				UltimateOrbitCamera.MdeltaPosition.y=0;
 			}
 		}
 		else
 		{
-			UltimateOrbitCamera.MdeltaPosition.y=0;
+			UltimateOrbitCamera.MdeltaPosition.x=0;
 			UltimateOrbitCamera.MdeltaPosition.y=0;
 		}
 		curRot = _cacheCamera.rotation.y;
